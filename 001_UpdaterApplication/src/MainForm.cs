@@ -11,6 +11,7 @@ using System.Xml.Serialization;
 using Octokit;
 using System.Diagnostics;
 using System.Runtime.InteropServices;
+using Application = System.Windows.Forms.Application;
 
 namespace UpdaterApplication
 {
