@@ -34,7 +34,10 @@ namespace UpdaterApplication
             DwmSetWindowAttribute(this.Handle, 20, new int[] { useImmersiveDarkMode }, 4);
 
             _updateSetting.LoadSettings(); // デフォルトの設定ファイルを取得
-            _client = new GitHubClient(new ProductHeaderValue("app_update_checker"));
+            var productHeader = new ProductHeaderValue("app_update_checker");
+            _client = string.IsNullOrEmpty(_updateSetting.ServerUrl)
+                ? new GitHubClient(productHeader)
+                : new GitHubClient(productHeader, new Uri(_updateSetting.ServerUrl)); // 問い合わせ先のサーバー(空ならGitHub)
 
             this.Load += async (sender, e) => await Form1_LoadAsync(args); // 起動完了したタイミングで実行
         }

@@ -13,6 +13,7 @@ namespace UpdaterApplication
         public string Repo { get; set; } = "";
         public string AssetFileName { get; set; } = "";
         public string KickAppFileNameForStart { get; set; } = "";
+        public string ServerUrl { get; set; } = ""; // リリースを問い合わせるサーバーのアドレス(空ならGitHub)
 
         public UpdateSetting()
         {
@@ -35,6 +36,7 @@ namespace UpdaterApplication
                 Repo = data.Repo;
                 AssetFileName = data.AssetFileName;
                 KickAppFileNameForStart = data.KickAppFileNameForStart;
+                ServerUrl = data.ServerUrl;
             }
         }
 
