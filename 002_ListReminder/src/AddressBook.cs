@@ -234,10 +234,6 @@ namespace ListReminder
                 .Any(w => w.Equals(term.ToLower()));
         }
 
-        /// <summary>
-        /// Stage one returns the e-mail column of a full-name match. Only stage two returns the
-        /// alphabet surname.
-        /// </summary>
         public string GetLastNameAlpha(string searchWord)
         {
             // 検索語のスペースを除去したバージョンを作成
@@ -253,7 +249,7 @@ namespace ListReminder
                 .FirstOrDefault();
 
             if (matchingRecord != null)
-                return matchingRecord[EmailIndex];  //表示用氏名が一致する場合はメールアドレスを返す。
+                return matchingRecord[LastNameAlphaIndex];  //表示用氏名が一致する場合はその名字を返す。
 
             // アルファベット氏名またはメールアドレスに含まれるかで一致検索
             List<string> exactMatchingRecord = _addressList
@@ -342,6 +338,12 @@ namespace ListReminder
         //メールアドレスが空だったときに呼ばれる
         private void GenerateEmailAddress(List<string> record)
         {
+            // 英字の名.姓を小文字にして仮想ドメインを付ける (英字氏名が無ければ空のまま)
+            var names = new[] { record[FirstNameAlphaIndex], record[LastNameAlphaIndex] }.Where(n => !string.IsNullOrEmpty(n));
+            if (names.Any())
+            {
+                record[EmailIndex] = string.Join(".", names).ToLower() + "@unknown.mail";
+            }
         }
     }
 

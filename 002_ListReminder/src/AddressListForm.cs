@@ -78,7 +78,7 @@ namespace ListReminder
             }
             finally
             {
-                if (outlookApp != null)
+                if (outlookApp != null && Marshal.IsComObject(outlookApp))
                 {
                     Marshal.ReleaseComObject(outlookApp);
                 }

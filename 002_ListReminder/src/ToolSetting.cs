@@ -60,11 +60,8 @@ namespace ListReminder
             UseInternalNameDictionary = true;
 
             // 設定ファイルが無ければデフォルト設定を保存
-            if (!File.Exists(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, SettingFileName)))
+            if (!File.Exists(DefaultSettingFileName))
             {
-                // This writes the defaults under the bare file name, so the file goes to the
-                // current directory, while the check above looks in the application base
-                // directory.
                 SaveSettings(DefaultSettingFileName);
             }
         }
