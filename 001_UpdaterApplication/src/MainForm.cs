@@ -184,6 +184,7 @@ namespace UpdaterApplication
                 var files = Directory.GetFiles(tempDirectory, "*", SearchOption.AllDirectories);
                 foreach (var sourceFile in files)
                 {
+                    if (sourceFile == zipFilePath) continue; // ダウンロードしたzip自体はコピーしない
                     string relativePath = sourceFile.Substring(tempDirectory.Length + 1);
                     string destinationFile = Path.Combine(mainDirectory, relativePath);
 
