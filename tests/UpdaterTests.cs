@@ -62,7 +62,6 @@ namespace Tests
         {
             int port = FreePort();
             WriteUpdateXml(port);
-            Directory.CreateDirectory(Path.Combine(Folder, "releases", "v0.9.0"));
             Directory.CreateDirectory(Path.Combine(Folder, "releases", "v1.0.0"));
             string script = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "github_releases.py");
             using (Process server = Process.Start(new ProcessStartInfo("python3", $"\"{script}\" releases {port}") { UseShellExecute = false }))
