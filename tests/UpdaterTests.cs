@@ -21,6 +21,9 @@ namespace Tests
             return port;
         }
 
+        // Updater はカレントフォルダ(テスト用の一時フォルダ)ではなく、実行ファイルのフォルダの update.xml を読む
+        private static readonly string UpdateXml = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, UpdateSetting.DefaultSettingFileName);
+
         private void WriteUpdateXml(int port)
         {
             new UpdateSetting
@@ -29,7 +32,7 @@ namespace Tests
                 AssetFileName = "ListReminder.zip",
                 KickAppFileNameForStart = "ListReminder.exe",
                 ServerUrl = $"http://127.0.0.1:{port}/"
-            }.SaveSettings();
+            }.SaveSettings(UpdateXml);
         }
 
         // Program.Main と同じく MainForm を起動し、自分で閉じた時の状態表示を返す
@@ -49,7 +52,10 @@ namespace Tests
             WriteUpdateXml(8080);
 
             var setting = new UpdateSetting();
-            setting.LoadSettings();
+            using (File.OpenRead(UpdateXml)) // 書き込みを許さないファイルでも読み込める
+            {
+                setting.LoadSettings(UpdateXml);
+            }
 
             Assert.Equal("ListReminder", setting.Repo);
             Assert.Equal("ListReminder.zip", setting.AssetFileName);

@@ -33,7 +33,7 @@ namespace UpdaterApplication
             int useImmersiveDarkMode = 1;
             DwmSetWindowAttribute(this.Handle, 20, new int[] { useImmersiveDarkMode }, 4);
 
-            _updateSetting.LoadSettings(); // デフォルトの設定ファイルを取得
+            _updateSetting.LoadSettings(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, UpdateSetting.DefaultSettingFileName)); // 実行ファイルと同じフォルダの設定ファイルを取得
             var productHeader = new ProductHeaderValue("app_update_checker");
             _client = string.IsNullOrEmpty(_updateSetting.ServerUrl)
                 ? new GitHubClient(productHeader)
@@ -148,6 +148,10 @@ namespace UpdaterApplication
                     statusLabel.Text = "メインアプリケーションが正常に終了しました。";
                 }
             }
+            catch (ArgumentException)
+            {
+                // メインアプリが既に終了している場合はそのままアップデートを続ける
+            }
             catch (Exception ex)
             {
                 MessageBox.Show($"メインアプリケーションの終了中にエラーが発生しました: {ex.Message}", "エラー", MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -215,6 +219,8 @@ namespace UpdaterApplication
             catch (Exception ex)
             {
                 MessageBox.Show($"アップデート中にエラーが発生しました: {ex.Message}", "エラー", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                Process.Start(Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), _updateSetting.KickAppFileNameForStart)); // 終了させたメインアプリを起動し直す
+                Application.Exit();
             }
             finally
             {

@@ -29,7 +29,7 @@ namespace UpdaterApplication
             if (!File.Exists(filePath)) { return; }
 
             XmlSerializer serializer = new XmlSerializer(typeof(UpdateSetting));
-            using (FileStream stream = new FileStream(filePath, FileMode.Open))
+            using (FileStream stream = new FileStream(filePath, FileMode.Open, FileAccess.Read))
             {
                 UpdateSetting data = (UpdateSetting)serializer.Deserialize(stream);
                 Owner = data.Owner;
