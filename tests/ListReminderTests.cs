@@ -66,6 +66,8 @@ namespace Tests
         [Fact]
         public void LookupsFindByEachStageAndFallBackToTheSearchText()
         {
+            Assert.Equal("@unknown.mail", new AddressBook().GetEmailAddress(" "));
+
             AddressBook book = ImportCsv();
 
             Assert.Equal("taro.yamada@example.com", book.GetEmailAddress("山田"));
@@ -92,6 +94,11 @@ namespace Tests
             Assert.Equal(2, list.Count);
             Assert.Equal("jiro@example.com", list[0][5]);
             Assert.Equal("佐藤 一郎", list[1][0]);
+
+            using (File.OpenRead("address.xml")) // 保存できない時は呼び出し元に知らせる
+            {
+                Assert.ThrowsAny<IOException>(() => book.DeleteEntry(0));
+            }
         }
 
         [Fact]
@@ -104,7 +111,10 @@ namespace Tests
             setting.SaveSettings();
 
             var loaded = new ToolSetting();
-            loaded.LoadSettings();
+            using (File.OpenRead("setting.xml")) // 書き込みを許さないファイルでも読み込める
+            {
+                loaded.LoadSettings();
+            }
             Assert.Equal("cc@example.com", loaded.ReminderCC);
             Assert.Equal(Folder, loaded.DataDir);
 

@@ -170,7 +170,7 @@ namespace ListReminder
             }
 
             // 各検索語について、氏名・カナ・英字・メールアドレスの順に部分一致する項目を探す
-            List<string> bestMatch = new List<string>();
+            List<string> bestMatch = null;
             foreach (var term in lowerSearchWords)
             {
                 // Terms are tried in input order, and the first term that hits any column stops
@@ -303,9 +303,9 @@ namespace ListReminder
             }
             catch (Exception ex)
             {
-                // Errors are only written to the console and not rethrown. Callers cannot tell
-                // whether the save succeeded.
+                // Errors are written to the console and rethrown, so callers see a failed save.
                 Console.WriteLine("XMLファイルの保存中にエラーが発生しました: " + ex.Message);
+                throw;
             }
         }
 

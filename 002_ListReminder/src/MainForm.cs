@@ -44,7 +44,15 @@ namespace ListReminder
                 dialog.RestoreDirectory = true; // 設定ファイルはカレントフォルダに保存するため
                 if (dialog.ShowDialog(this) == DialogResult.OK)
                 {
-                    _addressBook.UpdateListFromCsv(dialog.FileName);
+                    try
+                    {
+                        _addressBook.UpdateListFromCsv(dialog.FileName);
+                    }
+                    catch (Exception ex)
+                    {
+                        MessageBox.Show(this, "人名辞書の読み込み中にエラーが発生しました: " + ex.Message,
+                                       "エラー", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    }
                 }
             }
         }

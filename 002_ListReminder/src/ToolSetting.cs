@@ -76,7 +76,7 @@ namespace ListReminder
             if (!File.Exists(filePath)) return;
 
             var serializer = new XmlSerializer(typeof(ToolSetting));
-            using (FileStream fs = new FileStream(filePath, FileMode.Open))
+            using (FileStream fs = new FileStream(filePath, FileMode.Open, FileAccess.Read))
             {
                 // Deserialize builds a second ToolSetting, which repeats the default-file check in
                 // its constructor.
