@@ -44,13 +44,13 @@ namespace ListReminder
 
         public void UpdateListFromCsv(string filePath)
         {
-            _addressList.Clear();
-            _headers.Clear();
-
             if (!File.Exists(filePath))
             {
                 throw new FileNotFoundException("指定されたファイルが見つかりません。", filePath);
             }
+
+            _addressList.Clear();
+            _headers.Clear();
 
             // ReadAllLines decodes with the Shift_JIS code page. On .NET Framework this encoding
             // is available without registering a provider.
@@ -245,7 +245,7 @@ namespace ListReminder
                        r[0].Contains(searchWord) || // 通常の検索
                        r[0].Replace(" ", "").Replace("　", "").Contains(searchWordWithoutSpaces) // スペースを除去して検索
                 )
-                .OrderBy(r => Math.Min(r[0].IndexOf(searchWord), r[0].Replace(" ", "").Replace("　", "").IndexOf(searchWordWithoutSpaces))) // 一致度で並び替え
+                .OrderBy(r => Math.Min((uint)r[0].IndexOf(searchWord), (uint)r[0].Replace(" ", "").Replace("　", "").IndexOf(searchWordWithoutSpaces))) // 一致度で並び替え (不一致の-1はuintで最大値になる)
                 .FirstOrDefault();
 
             if (matchingRecord != null)
@@ -256,8 +256,8 @@ namespace ListReminder
                 .Where(r => r[LastNameAlphaIndex].Contains(searchWord) ||   // アルファベット氏名に含まれるか
                             r[EmailIndex].Contains(searchWord)              // メールアドレスに含まれるか
                 )
-                .OrderBy(r => Math.Min(r[LastNameAlphaIndex].IndexOf(searchWord),
-                                       r[EmailIndex].IndexOf(searchWord)))  // 一致の位置を基に並び替え
+                .OrderBy(r => Math.Min((uint)r[LastNameAlphaIndex].IndexOf(searchWord),
+                                       (uint)r[EmailIndex].IndexOf(searchWord)))  // 一致の位置を基に並び替え (不一致の-1はuintで最大値になる)
                 .FirstOrDefault();
 
             if (exactMatchingRecord != null)
