@@ -39,10 +39,10 @@ namespace UpdaterApplication
                 ? new GitHubClient(productHeader)
                 : new GitHubClient(productHeader, new Uri(_updateSetting.ServerUrl)); // 問い合わせ先のサーバー(空ならGitHub)
 
-            this.Load += async (sender, e) => await Form1_LoadAsync(args); // 起動完了したタイミングで実行
+            this.Load += async (sender, e) => await MainForm_LoadAsync(args); // 起動完了したタイミングで実行
         }
 
-        private async Task Form1_LoadAsync(string[] args)
+        private async Task MainForm_LoadAsync(string[] args)
         {
             statusLabel.Text = "アップデートの確認を開始します...";
 
