@@ -74,7 +74,7 @@ namespace ListReminder
                     List<string> record = line.Split(',').Select(v => v.Trim()).ToList();
                     // Only the first column counts for duplicate detection. Rows with an empty
                     // name are never treated as duplicates and are all kept.
-                    string fullName = record.Count > 0 ? record[0] : string.Empty;
+                    string fullName = record.Count > 0 ? record[FullNameIndex] : string.Empty;
 
                     // 漢字の氏名が重複していないかを確認
                     if (!string.IsNullOrEmpty(fullName) && existingNames.Contains(fullName))
@@ -242,10 +242,10 @@ namespace ListReminder
             // 表示用の氏名の一致検索（スペースの有無を無視して検索）
             List<string> matchingRecord = _addressList
                 .Where(r =>
-                       r[0].Contains(searchWord) || // 通常の検索
-                       r[0].Replace(" ", "").Replace("　", "").Contains(searchWordWithoutSpaces) // スペースを除去して検索
+                       r[FullNameIndex].Contains(searchWord) || // 通常の検索
+                       r[FullNameIndex].Replace(" ", "").Replace("　", "").Contains(searchWordWithoutSpaces) // スペースを除去して検索
                 )
-                .OrderBy(r => Math.Min((uint)r[0].IndexOf(searchWord), (uint)r[0].Replace(" ", "").Replace("　", "").IndexOf(searchWordWithoutSpaces))) // 一致度で並び替え (不一致の-1はuintで最大値になる)
+                .OrderBy(r => Math.Min((uint)r[FullNameIndex].IndexOf(searchWord), (uint)r[FullNameIndex].Replace(" ", "").Replace("　", "").IndexOf(searchWordWithoutSpaces))) // 一致度で並び替え (不一致の-1はuintで最大値になる)
                 .FirstOrDefault();
 
             if (matchingRecord != null)

@@ -71,7 +71,7 @@ namespace ListReminder
         /// value. SettingFileName is not copied from the file, so the file cannot redirect where
         /// settings live.
         /// </summary>
-        public void LoadSettings(string filePath = "setting.xml")
+        public void LoadSettings(string filePath = DefaultSettingFileName)
         {
             if (!File.Exists(filePath)) return;
 
@@ -106,7 +106,7 @@ namespace ListReminder
             }
         }
 
-        public void SaveSettings(string filePath = "setting.xml")
+        public void SaveSettings(string filePath = DefaultSettingFileName)
         {
             var serializer = new XmlSerializer(typeof(ToolSetting));
             // StreamWriter creates or overwrites the file, so each save fully replaces the
