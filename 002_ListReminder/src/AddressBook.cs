@@ -196,8 +196,7 @@ namespace ListReminder
                 // from the original search text.
                 if (email == string.Empty)
                 {
-                    email = searchWord;
-                    email = email.Replace(" ", "").Replace("　", "");
+                    email = searchWord.Replace(" ", "").Replace("　", "");
                     if (!email.Contains("@"))
                     {
                         // アドレスっぽくない文字列である場合は、仮想のメールアドレスに付与して返す

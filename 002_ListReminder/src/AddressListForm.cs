@@ -149,9 +149,7 @@ namespace ListReminder
             string[] arr = lstAddress.Items.Cast<string>().ToArray();
 
             // 各要素を ";" で区切って1つの文字列に結合
-            string result = string.Join(";", arr);
-
-            return result;
+            return string.Join(";", arr);
         }
         
         private void btnClose_Click(object sender, EventArgs e)
